@@ -1,0 +1,9 @@
+using MVVM;
+
+namespace ObsaVio.BackupConfig.ViewModels
+{
+    public class SetupCompleteCommands : ObservableObject
+    {
+
+    }
+}
