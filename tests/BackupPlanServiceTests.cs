@@ -1,0 +1,51 @@
+using System.Linq;
+using ObsaVio.Backup;
+using ObsaVio.Backup.BackupServices;
+using Xunit;
+
+namespace Tests
+{
+    public class BackupPlanServiceTests
+    {
+        [Fact]
+        public void Clone_ChangedCopyLeavesTheOriginal()
+        {
+            var plan = new BackupPlan();
+            plan.Target.Path = "/backups/";
+
+            var clone = BackupPlanService.Clone(plan);
+            clone.Target.Path = "/elsewhere/";
+            clone.Sources.Single().Set(new BackupFolder { Path = "/data/", Included = true });
+            ((IDailyTrigger)(clone.Schedule.Trigger = new DailyTrigger())).Hour = 5;
+
+            Assert.Equal(plan.ID, clone.ID);
+            Assert.Equal("/backups/", plan.Target.Path);
+            Assert.Single(plan.IncludedPaths);
+            Assert.IsType<HourlyTrigger>(plan.Schedule.Trigger);
+        }
+
+        [Fact]
+        public void SavedPlan_ComesBackFromGetBackupPlans()
+        {
+            var plan = new BackupPlan { PasswordHint = "hint" };
+            plan.Target.Path = "/backups/saved";
+
+            BackupPlanService.SaveBackupPlan(plan);
+
+            var saved = BackupPlanService.GetBackupPlans().Single(x => x.ID == plan.ID);
+            Assert.Equal("/backups/saved", saved.Target.Path);
+            Assert.Equal("hint", saved.PasswordHint);
+        }
+
+        [Fact]
+        public void NewPlan_IsDefault_UntilASecondFolderIsIncluded()
+        {
+            var plan = new BackupPlan();
+            Assert.True(plan.IsDefaultPlan);
+
+            plan.Sources.Single().Set(new BackupFolder { Path = "/data/", Included = true });
+
+            Assert.False(plan.IsDefaultPlan);
+        }
+    }
+}
