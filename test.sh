@@ -12,9 +12,10 @@ out=tests/bin/Debug/net48
 gcc -shared -fPIC -o "$out/libmsi.so" stubs/msi/msi.c || exit 1
 packages=$(dotnet nuget locals global-packages -l | sed 's/^global-packages: //')
 runner="$packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe"
-# A new home for each run: plans, settings and credentials go to its data folders.
+# A new home for each run: plans, settings and credentials go to its data folders, and the
+# stand-ins' cloud accounts and NAS to its folder transport.
 home=$(mktemp -d)
-HOME="$home" mono "$runner" "$out/Tests.dll" -noshadow | tee "$home/log"
+HOME="$home" WDTRANSPORT_ROOT="$home/transport" mono "$runner" "$out/Tests.dll" -noshadow | tee "$home/log"
 status=${PIPESTATUS[0]}
 summary=$(grep -o 'Total: [0-9]*, Errors: [0-9]*, Failed: [0-9]*, Skipped: [0-9]*' "$home/log" | tail -n 1)
 read -r total errors failed skipped <<<"$(echo "$summary" | tr -dc '0-9 ' | tr -s ' ')"

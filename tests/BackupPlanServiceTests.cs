@@ -5,6 +5,7 @@ using Xunit;
 
 namespace Tests
 {
+    [Collection("Plans and plug-ins")]
     public class BackupPlanServiceTests
     {
         [Fact]
@@ -28,6 +29,7 @@ namespace Tests
         public void SavedPlan_ComesBackFromGetBackupPlans()
         {
             var plan = new BackupPlan { PasswordHint = "hint" };
+            plan.Target.ID = "/backups/";
             plan.Target.Path = "/backups/saved";
 
             BackupPlanService.SaveBackupPlan(plan);

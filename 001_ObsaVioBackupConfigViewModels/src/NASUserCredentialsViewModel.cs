@@ -7,7 +7,6 @@ using System.Windows.Input;
 using WDOrionAPI;
 using WDOrionAPI.Serializable;
 using WDTransport.Extensions;
-using ObsaVio.Backup.Logging;
 using static MVVM.Services.DialogService;
 
 namespace ObsaVio.BackupConfig.ViewModels

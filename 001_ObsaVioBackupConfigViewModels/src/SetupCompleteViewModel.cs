@@ -1,7 +1,6 @@
 #region Using Directives
 
 using ObsaVio.BackupConfig.Models;
-using ObsaVio.BackupPlan.Model;
 using ObsaVio.BackupConfig.ViewModels.Customize;
 
 using MVVM.Services;
@@ -14,7 +13,6 @@ using System.IO;
 using WDUtilities;
 
 using WDLocale;
-using WDLog;
 using ObsaVio.Backup.BackupServices;
 #endregion // UsingDirectives
 

@@ -10,7 +10,7 @@ using ObsaVio.BackupConfig.Models.Customize.Interfaces;
 using ObsaVio.BackupConfig.ViewModels.Customize.Interfaces;
 using ObsaVio.DevicePlugin;
 using MVVM;
-using ValteFen.Factories;
+using WDTransport.Factories;
 
 namespace ObsaVio.BackupConfig.ViewModels.Customize
 {
@@ -55,7 +55,7 @@ namespace ObsaVio.BackupConfig.ViewModels.Customize
         {
             // Work on a copy: sources added for cloud accounts below must not leak into the
             // original plan if the dialog is cancelled.
-            Plan = BackupServices.BackupPlanService.Clone(plan);
+            Plan = Backup.BackupServices.BackupPlanService.Clone(plan);
             SourceViewModels = new List<object>();
 
             INamespace nm = null;

@@ -437,4 +437,50 @@ namespace ObsaVio.BackupConfig.ViewModels.Customize
             get { return (SundayDOW || MondayDOW || TuesdayDOW || WednesdayDOW || ThursdayDOW || FridayDOW || SaturdayDOW); }
         }
     }
+
+    public class MonthlyViewModel: DailyViewModel
+    {
+        private Backup.IMonthlyTrigger _trigger;
+        private readonly Action RefreshUI;
+
+        public MonthlyViewModel(Backup.ISchedule model, Action RefreshUI)
+            : base(model)
+        {
+            this.RefreshUI = RefreshUI;
+        }
+
+        public override string Name
+        {
+            get { return "MONTHLY_txt"; }
+        }
+
+        private Backup.IMonthlyTrigger Trigger
+        {
+            get { return (Model.Trigger as Backup.IMonthlyTrigger); }
+        }
+
+        public override void UpdateProperties()
+        {
+            base.UpdateProperties();
+            RefreshUI();
+        }
+
+        public override bool IsSelected
+        {
+            get { return Model.Trigger is Backup.IMonthlyTrigger; }
+            set
+            {
+                // As the daily view does: the first selection copies the existing monthly trigger
+                // or makes a new one, and keeps it for later selections.
+                if (_trigger == null)
+                {
+                    _trigger = (Trigger == null) ?
+                        new Backup.MonthlyTrigger() { Enabled = true } :
+                        new Backup.MonthlyTrigger(Trigger);
+                }
+                Model.Trigger = _trigger;
+                UpdateProperties();
+            }
+        }
+    }
 }

@@ -1,0 +1,131 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using ManifestDedupEngineDotNet;
+using ObsaVio.Backup;
+using ObsaVio.Backup.BackupServices;
+using ObsaVio.BackupConfig;
+using ObsaVio.BackupConfig.Models;
+using ObsaVio.BackupConfig.ViewModels;
+using ObsaVio.BackupConfig.ViewModels.Customize;
+using ObsaVio.DevicePlugin;
+using WDLocale;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// The setup wizard's last page and the dialogs it opens, as their commands join them: the
+    /// dialog's plan is handed back to the model as on OK.
+    /// </summary>
+    [Collection("Plans and plug-ins")]
+    public class WizardTests
+    {
+        public WizardTests()
+        {
+            LocaleMgr.LoadLocale("WDBackup", "DALMEVIA Backup", "WDBackup.tmx");
+        }
+
+        [Fact]
+        public void Schedule_PickingATriggerInstallsItInTheClone_DailyAtReadsAndWritesTheTime()
+        {
+            var model = new ConfigModel();
+            model.BackupPlan.Schedule.Trigger = new DailyTrigger { Enabled = true, Hour = 14, Minute = 5 };
+
+            var vm = new BackupScheduleViewModel(model.BackupPlan);
+            var daily = Assert.IsType<DailyViewModel>(vm.SelectedTrigger);
+            Assert.Equal(DateTime.Today.AddHours(14).AddMinutes(5).ToString("t", new System.Globalization.CultureInfo(LocaleMgr.Instance.CultureName)), daily.At);
+            daily.At = "07:30";
+
+            var trigger = Assert.IsType<DailyTrigger>(vm.Plan.Schedule.Trigger);
+            Assert.Equal(7, trigger.Hour);
+            Assert.Equal(30, trigger.Minute);
+            Assert.Equal(14, ((IDailyTrigger)model.BackupPlan.Schedule.Trigger).Hour);
+
+            vm.SelectedTrigger = vm.ScheduleTypes.OfType<MonthlyViewModel>().Single();
+            Assert.IsType<MonthlyTrigger>(vm.Plan.Schedule.Trigger);
+            model.BackupPlan = vm.Plan;
+            Assert.StartsWith("Once a month at ", new SetupCompleteViewModel(model, false).BackupScheduleText);
+
+            vm.SelectedTrigger = vm.ScheduleTypes.First();
+            Assert.IsType<HourlyTrigger>(vm.Plan.Schedule.Trigger);
+            Assert.Equal("Every hour", new SetupCompleteViewModel(model, false).BackupScheduleText);
+        }
+
+        [Fact]
+        public void Customize_TicksWriteTheClonedPlan_LibrariesListTheirFolders_CloudAccountsBecomeSources()
+        {
+            var home = Environment.GetFolderPath(Environment.SpecialFolder.UserProfile);
+            var name = "custom-" + Guid.NewGuid().ToString("N");
+            var folder = Utilities.GetAbstractPathWithTrailingDirectorySeparatorChar(Path.Combine(home, name));
+            Folders.Write(folder, "a.txt", "a");
+            Folders.Write(folder, "b.txt", "b");
+            var model = new ConfigModel();
+
+            var vm = new BackupCustomizationViewModel(model.BackupPlan) { DialogResultTrueAction = () => { } };
+            var computer = Assert.IsType<SourceCustomizationViewModel>(vm.Sources.First());
+            var documents = computer.NamespaceViewModel.Items.OfType<LibraryNamespaceItemViewModel>().Single(x => x.Name == "Documents");
+            Assert.Contains(home, ((IncludedFoldersViewModel)documents.ItemsViewModel).Items.Select(x => x.Path));
+
+            documents.IsChecked = false;
+            Assert.False(vm.DialogResultTrueCommand.CanExecute(null));
+
+            var folderVm = documents.Items.OfType<FolderViewModel>().Single(x => x.Name == name);
+            folderVm.IsChecked = true;
+            Assert.True(vm.DialogResultTrueCommand.CanExecute(null));
+            Assert.Equal(new[] { folder }, vm.Plan.IncludedPaths);
+            Assert.True(model.BackupPlan.IsDefaultPlan);
+
+            var files = ((FilesViewModel)folderVm.ItemsViewModel).Items.Cast<FileViewModel>().ToList();
+            files.Single(x => x.Name == "a.txt").IsChecked = false;
+            Assert.Null(folderVm.IsChecked);
+            Assert.True(files.Single(x => x.Name == "b.txt").IsChecked);
+
+            // The cloud account is added on a worker thread, with its sign-in wrapper.
+            var cloud = PluginManager.CloudDeviceViewModels.OfType<ICloudDeviceViewModel>().Single();
+            Assert.True(SpinWait.SpinUntil(() => cloud.SignInViewModel.OkayAction?.Target is SignInSourceCustomizationViewModel, 10000));
+            Assert.Contains(vm.Plan.Sources, x => x.ID == cloud.DeviceUniqueID && x.IsEnabled && x.TransportRootExpression.IsMatch(cloud.DeviceUniqueID + "a"));
+
+            model.BackupPlan = vm.Plan;
+            Assert.Equal("Backs up " + folder, new SetupCompleteViewModel(model, false).SelectedFilesText);
+        }
+
+        [Fact]
+        public void StartBackup_SavesThePlan_BacksItUp_SignalsTheInstaller()
+        {
+            var source = Folders.New();
+            Folders.Write(source, "doc.txt", "hello");
+            var target = Folders.New();
+            var model = new ConfigModel();
+            var computer = model.BackupPlan.Sources.Single();
+            computer.ClearSelection();
+            computer.Set(new BackupFolder { Path = source, Included = true });
+            model.BackupPlan.Target.ID = target;
+            model.BackupPlan.Target.Path = target + "plan";
+
+            Assert.True(new SetupCompleteViewModel(model, false).OnNavigateNext());
+
+            Assert.Contains(BackupPlanService.GetBackupPlans(), x => x.ID == model.BackupPlan.ID);
+            Assert.Equal(source + "doc.txt", new Engine().GetFileLister(model.BackupPlan, 0).GetFiles(source).Single().Name);
+            bool created;
+            using (var exit = new EventWaitHandle(false, EventResetMode.ManualReset, "BackupInstaller-EXIT-EVENT-56393B91-A12A-47F6-921B-31EAA70DE5A3", out created))
+                Assert.True(exit.WaitOne(0));
+        }
+
+        [Fact]
+        public void UnlockDrive_StartsTheUnlockerAndClosesWithTrue()
+        {
+            var started = Folders.New() + "started";
+            var unlocker = Folders.Write(Folders.New(), "unlock.sh", "#!/bin/sh\ntouch '" + started + "'\n");
+            Process.Start("chmod", "+x " + unlocker).WaitForExit();
+            bool? result = null;
+
+            new UnlockDriveViewModel(unlocker) { DialogResultTrueAction = () => result = true }.DialogResultTrueCommand.Execute(null);
+
+            Assert.True(result);
+            Assert.True(SpinWait.SpinUntil(() => File.Exists(started), 10000));
+        }
+    }
+}
