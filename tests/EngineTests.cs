@@ -14,7 +14,7 @@ namespace Tests
     {
         readonly string source = Folders.New();
         readonly string store = Folders.New() + "store";
-        readonly BackupPlan plan = new BackupPlan();
+        readonly BackupPlan plan;
 
         /// <summary>
         /// Two backups of the source folder, with a.txt changed between them and skip.txt
@@ -26,11 +26,8 @@ namespace Tests
             Folders.Write(source, "b.txt", "same");
             Folders.Write(source, "skip.txt", "excluded");
             Folders.Write(source, Path.Combine("sub", "c.txt"), "deep");
-            var computer = plan.Sources.Single();
-            computer.ClearSelection();
-            computer.Set(new BackupFolder { Path = source, Included = true });
-            computer.Set(new BackupFile { Path = source, Name = "skip.txt", Included = false });
-            plan.Target.Path = store;
+            plan = Folders.Plan(source, store);
+            plan.Sources.Single().Set(new BackupFile { Path = source, Name = "skip.txt", Included = false });
             BackupPlanService.BackupNow(plan);
             Folders.Write(source, "a.txt", "new");
             BackupPlanService.BackupNow(plan);

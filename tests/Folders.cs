@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Linq;
+using ObsaVio.Backup;
 
 namespace Tests
 {
@@ -24,6 +26,20 @@ namespace Tests
             Directory.CreateDirectory(Path.GetDirectoryName(path));
             File.WriteAllText(path, text);
             return path;
+        }
+
+        /// <summary>
+        /// A new plan that backs the source folder up into the store folder.
+        /// </summary>
+        public static BackupPlan Plan(string source, string store)
+        {
+            var plan = new BackupPlan();
+            var computer = plan.Sources.Single();
+            computer.ClearSelection();
+            computer.Set(new BackupFolder { Path = source, Included = true });
+            plan.Target.ID = store;
+            plan.Target.Path = store;
+            return plan;
         }
     }
 }

@@ -97,13 +97,7 @@ namespace Tests
         {
             var source = Folders.New();
             Folders.Write(source, "doc.txt", "hello");
-            var target = Folders.New();
-            var model = new ConfigModel();
-            var computer = model.BackupPlan.Sources.Single();
-            computer.ClearSelection();
-            computer.Set(new BackupFolder { Path = source, Included = true });
-            model.BackupPlan.Target.ID = target;
-            model.BackupPlan.Target.Path = target + "plan";
+            var model = new ConfigModel { BackupPlan = Folders.Plan(source, Folders.New() + "plan") };
 
             Assert.True(new SetupCompleteViewModel(model, false).OnNavigateNext());
 

@@ -80,13 +80,12 @@ namespace ManifestDedupEngineDotNet
         }
 
         /// <summary>
-        /// The times of the plan's snapshots, in UTC, oldest first.
+        /// The times of the plan's snapshots, as local times, oldest first.
         /// </summary>
         public IEnumerable<DateTime> ListDates(IBackupPlan plan)
         {
             return SnapshotFiles(SessionFactory.GetLocalPath(plan.Target.Path))
-                .Select(x => DateTime.ParseExact(Path.GetFileName(x), SnapshotName, CultureInfo.InvariantCulture,
-                                                 DateTimeStyles.AssumeUniversal | DateTimeStyles.AdjustToUniversal))
+                .Select(x => DateTime.ParseExact(Path.GetFileName(x), SnapshotName, CultureInfo.InvariantCulture, DateTimeStyles.AssumeUniversal))
                 .ToList();
         }
 

@@ -292,7 +292,7 @@ namespace ObsaVio.BackupRestore.ViewModels
 
             Snapshots = new ObservableCollection<BackupDate>();
             // Works on a clone, so the source changes below do not touch the caller's plan.
-            SelectedPlan = BackupServices.BackupPlanService.Clone(plan);
+            SelectedPlan = Backup.BackupServices.BackupPlanService.Clone(plan);
 
             // A plan with no included paths gets the backup store path included in each of its
             // sources.
@@ -316,6 +316,7 @@ namespace ObsaVio.BackupRestore.ViewModels
             // Define commands
 
             PreviewCommand = new RelayCommand<IRestoreItem>((param) => Preview(param));
+            selection.PreviewCommand = PreviewCommand;
             SearchCommand = new RelayCommand<string>((param) => Search(param));
             CancelSearchCommand = new RelayCommand((param) => CancelSearch());
 
@@ -491,7 +492,8 @@ namespace ObsaVio.BackupRestore.ViewModels
 
         private ManifestDedupEngineDotNet.FolderContents List(string path, int index)
         {
-            return null;
+            lock (Engine)
+                return Engine.GetFileLister(SelectedPlan, index).GetFiles(path);
         }
 
         /// <summary>

@@ -64,9 +64,20 @@ namespace ObsaVio.BackupRestore.ViewModels
 
         private void OnSearch(string pattern, int index, Func<string, int, FolderContents> list, string current)
         {
-            // WaitOne(0) checks for cancellation without blocking.
+            // WaitOne(0) checks for cancellation without blocking. The walk is depth first; each
+            // entry whose leaf name holds the pattern is added on the dispatcher.
             if (!CancelSearchEvent.WaitOne(0))
-                list(current, index);
+                foreach (var entry in list(current, index))
+                {
+                    var name = System.IO.Path.GetFileName(entry.Name.TrimEnd(System.IO.Path.DirectorySeparatorChar, System.IO.Path.AltDirectorySeparatorChar));
+                    if (name.IndexOf(pattern, StringComparison.OrdinalIgnoreCase) >= 0 && !CancelSearchEvent.WaitOne(0))
+                    {
+                        IRestoreItem item = entry.IsFolder ? (IRestoreItem)new Folder(entry.Name, null, false) : new File(entry.Name, index);
+                        Dispatcher.Invoke(() => SearchResults.Add(item));
+                    }
+                    if (entry.IsFolder)
+                        OnSearch(pattern, index, list, entry.Name);
+                }
         }
 
         private void OnSearch(object state)
