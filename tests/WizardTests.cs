@@ -23,9 +23,14 @@ namespace Tests
     [Collection("Plans and plug-ins")]
     public class WizardTests
     {
+        /// <summary>
+        /// What the program does at its start: load the strings, register the pack scheme (as
+        /// WPF's Application does) for the pictures' URIs.
+        /// </summary>
         public WizardTests()
         {
             LocaleMgr.LoadLocale("WDBackup", "DALMEVIA Backup", "WDBackup.tmx");
+            Assert.Equal("pack", System.IO.Packaging.PackUriHelper.UriSchemePack);
         }
 
         [Fact]
