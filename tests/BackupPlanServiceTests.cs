@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Text.RegularExpressions;
 using ObsaVio.Backup;
 using ObsaVio.Backup.BackupServices;
 using Xunit;
@@ -13,6 +14,7 @@ namespace Tests
         {
             var plan = new BackupPlan();
             plan.Target.Path = "/backups/";
+            plan.Target.TransportRootExpression = new Regex("^DropBox:account/");
 
             var clone = BackupPlanService.Clone(plan);
             clone.Target.Path = "/elsewhere/";
@@ -20,6 +22,7 @@ namespace Tests
             ((IDailyTrigger)(clone.Schedule.Trigger = new DailyTrigger())).Hour = 5;
 
             Assert.Equal(plan.ID, clone.ID);
+            Assert.Matches(clone.Target.TransportRootExpression, "DropBox:account/a");
             Assert.Equal("/backups/", plan.Target.Path);
             Assert.Single(plan.IncludedPaths);
             Assert.IsType<HourlyTrigger>(plan.Schedule.Trigger);

@@ -2,7 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
+using System.Text.RegularExpressions;
 using System.Xml.Serialization;
 using ManifestDedupEngineDotNet;
 
@@ -85,7 +87,7 @@ namespace ObsaVio.Backup.BackupServices
         {
             using (var stream = new MemoryStream())
             {
-                new BinaryFormatter().Serialize(stream, plan);
+                Formatter().Serialize(stream, plan);
                 return stream.ToArray();
             }
         }
@@ -94,7 +96,32 @@ namespace ObsaVio.Backup.BackupServices
         {
             using (var stream = new MemoryStream(bytes))
             {
-                return (IBackupPlan)new BinaryFormatter().Deserialize(stream);
+                return (IBackupPlan)Formatter().Deserialize(stream);
+            }
+        }
+
+        /// <summary>
+        /// The plans' serialisation; a Regex, which not every runtime serialises, is kept as its
+        /// pattern and options.
+        /// </summary>
+        private static BinaryFormatter Formatter()
+        {
+            var surrogates = new SurrogateSelector();
+            surrogates.AddSurrogate(typeof(Regex), new StreamingContext(StreamingContextStates.All), new RegexSurrogate());
+            return new BinaryFormatter { SurrogateSelector = surrogates };
+        }
+
+        private class RegexSurrogate : ISerializationSurrogate
+        {
+            public void GetObjectData(object obj, SerializationInfo info, StreamingContext context)
+            {
+                info.AddValue("pattern", obj.ToString());
+                info.AddValue("options", ((Regex)obj).Options);
+            }
+
+            public object SetObjectData(object obj, SerializationInfo info, StreamingContext context, ISurrogateSelector selector)
+            {
+                return new Regex(info.GetString("pattern"), (RegexOptions)info.GetValue("options", typeof(RegexOptions)));
             }
         }
     }
