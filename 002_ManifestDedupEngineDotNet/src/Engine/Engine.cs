@@ -23,7 +23,7 @@ namespace ManifestDedupEngineDotNet
         private const string Snapshots = "snapshots";
         private const string Metadata = "metadata";
         private const string SnapshotName = "yyyyMMdd'T'HHmmssfffffff'Z'";
-        private static readonly char[] Separators = { Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar };
+        internal static readonly char[] Separators = { Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar };
 
         /// <summary>
         /// Backs up the files that the plan's enabled sources include as a new snapshot.
@@ -43,8 +43,9 @@ namespace ManifestDedupEngineDotNet
                     if (Directory.Exists(local))
                     {
                         var prefix = local.TrimEnd(Separators).Length + 1;
+                        var folder = Utilities.GetAbstractPathWithTrailingDirectorySeparatorChar(path);
                         files.UnionWith(Directory.EnumerateFiles(local, "*", SearchOption.AllDirectories)
-                            .Select(x => Utilities.GetAbstractPathWithTrailingDirectorySeparatorChar(path) + x.Substring(prefix))
+                            .Select(x => folder + x.Substring(prefix))
                             .Where(x => IsIncluded(source, x)));
                     }
                     else if (File.Exists(local) && IsIncluded(source, path))
@@ -59,17 +60,19 @@ namespace ManifestDedupEngineDotNet
             {
                 var local = SessionFactory.GetLocalPath(file);
                 string hash;
+                long length;
                 using (var stream = File.OpenRead(local))
                 using (var sha = SHA256.Create())
                 {
                     hash = BitConverter.ToString(sha.ComputeHash(stream)).Replace("-", string.Empty).ToLowerInvariant();
+                    length = stream.Length;
                 }
                 var content = Path.Combine(store, Objects, hash);
                 if (!File.Exists(content))
                 {
                     File.Copy(local, content);
                 }
-                manifest.Add(string.Join("\t", hash, new FileInfo(content).Length, file));
+                manifest.Add(string.Join("\t", hash, length, file));
             }
 
             // The metadata: the user's profile, then each volume (a root of the backed-up paths).
@@ -107,9 +110,8 @@ namespace ManifestDedupEngineDotNet
             {
                 cancel.ThrowIfCancellationRequested();
                 var file = line[2];
-                var split = file.LastIndexOfAny(Separators) + 1;
-                var folder = file.Substring(0, split);
-                var name = file.Substring(split);
+                string folder, name;
+                Split(file, out folder, out name);
                 if (plan.Source.IsIncluded(folder, name) != true)
                 {
                     continue;
@@ -147,8 +149,19 @@ namespace ManifestDedupEngineDotNet
 
         private static bool IsIncluded(IBackupSource source, string file)
         {
+            string folder, name;
+            Split(file, out folder, out name);
+            return source.IsIncluded(folder, name) == true;
+        }
+
+        /// <summary>
+        /// A file's folder (ending with its separator) and name, as the selection rules take them.
+        /// </summary>
+        private static void Split(string file, out string folder, out string name)
+        {
             var split = file.LastIndexOfAny(Separators) + 1;
-            return source.IsIncluded(file.Substring(0, split), file.Substring(split)) == true;
+            folder = file.Substring(0, split);
+            name = file.Substring(split);
         }
 
         private static IEnumerable<string> SnapshotFiles(string store)

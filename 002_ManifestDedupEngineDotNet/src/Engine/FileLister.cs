@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 
 namespace ManifestDedupEngineDotNet
@@ -27,7 +26,7 @@ namespace ManifestDedupEngineDotNet
             var seen = new HashSet<string>();
             foreach (var file in files.Where(x => x.StartsWith(path, StringComparison.Ordinal)))
             {
-                var end = path.Length == 0 ? Engine.Root(file).Length - 1 : file.IndexOfAny(new[] { Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar }, path.Length);
+                var end = path.Length == 0 ? Engine.Root(file).Length - 1 : file.IndexOfAny(Engine.Separators, path.Length);
                 var name = end < 0 ? file : file.Substring(0, end + 1);
                 if (seen.Add(name))
                 {
