@@ -8,6 +8,7 @@ using System.IO;
 using System.Linq;
 using WDOrionAPI.Serializable;
 using WDTransport.Extensions;
+using WDTransport.Factories;
 
 namespace WDOrionAPI
 {
@@ -30,7 +31,7 @@ namespace WDOrionAPI
 
         internal static string NasRoot
         {
-            get { return Path.Combine(Environment.GetEnvironmentVariable("WDTRANSPORT_ROOT") ?? Path.Combine(Path.GetTempPath(), "WDTransport"), "NAS"); }
+            get { return Path.Combine(SessionFactory.Root, "NAS"); }
         }
 
         public string DeviceUserID { get; set; }

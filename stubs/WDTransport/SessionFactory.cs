@@ -12,6 +12,15 @@ namespace WDTransport.Factories
         private static readonly Regex AbstractRoot = new Regex(@"^([^:\\/]{2,}):([^\\/]*)[\\/]?");
 
         /// <summary>
+        /// The folder that stands for the transport's storage: WDTRANSPORT_ROOT, else the temp
+        /// folder's WDTransport.
+        /// </summary>
+        internal static string Root
+        {
+            get { return Environment.GetEnvironmentVariable("WDTRANSPORT_ROOT") ?? Path.Combine(Path.GetTempPath(), "WDTransport"); }
+        }
+
+        /// <summary>
         /// A regular expression that matches the root of path: its abstract root, else its
         /// local root ("/", "C:\").
         /// </summary>
@@ -32,8 +41,7 @@ namespace WDTransport.Factories
             {
                 return path;
             }
-            var root = Environment.GetEnvironmentVariable("WDTRANSPORT_ROOT") ?? Path.Combine(Path.GetTempPath(), "WDTransport");
-            return Path.Combine(root, match.Groups[1].Value, match.Groups[2].Value, path.Substring(match.Length));
+            return Path.Combine(Root, match.Groups[1].Value, match.Groups[2].Value, path.Substring(match.Length));
         }
     }
 }
