@@ -98,6 +98,18 @@ namespace Tests
         }
 
         [Fact]
+        public void SetupCompleteText_IsTheInstallersTextOnlyWhenTheDevicePageSaysTheInstallerStartedIt()
+        {
+            var model = new ConfigModel();
+            model.BackupPlan.Target.DeviceInfo = new DeviceInfo { Name = "USB" };
+
+            new SelectDeviceViewModel(true);
+            Assert.Equal("Setup is complete.", new SetupCompleteViewModel(model, false).SetupCompleteText);
+            new SelectDeviceViewModel(false);
+            Assert.Equal("USB is selected for your backup.", new SetupCompleteViewModel(model, false).SetupCompleteText);
+        }
+
+        [Fact]
         public void StartBackup_SavesThePlan_BacksItUp_SignalsTheInstaller()
         {
             var source = Folders.New();

@@ -6,5 +6,10 @@ namespace ObsaVio.BackupConfig.ViewModels
     public class SelectDeviceViewModel
     {
         internal static bool _isCalledFromInstaller;
+
+        public SelectDeviceViewModel(bool isCalledFromInstaller)
+        {
+            _isCalledFromInstaller = isCalledFromInstaller;
+        }
     }
 }
