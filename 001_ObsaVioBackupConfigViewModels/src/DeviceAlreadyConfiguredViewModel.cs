@@ -1,4 +1,5 @@
 using System;
+using System.Windows.Input;
 using MVVM;
 using ObsaVio.Backup;
 
@@ -10,6 +11,9 @@ namespace ObsaVio.BackupConfig.ViewModels
     /// </summary>
     public class DeviceAlreadyConfiguredViewModel : IDialogResult
     {
+        protected ICommand _dialogResultTrueCommand;
+        protected ICommand _dialogResultFalseCommand;
+
         public DeviceAlreadyConfiguredViewModel(IBackupPlan plan)
         {
             Plan = plan;
@@ -25,5 +29,29 @@ namespace ObsaVio.BackupConfig.ViewModels
         public Action DialogResultTrueAction { get; set; }
         public Action DialogResultFalseAction { get; set; }
         public Action DialogResultNullAction { get; set; }
+
+        public ICommand DialogResultTrueCommand
+        {
+            get
+            {
+                if (_dialogResultTrueCommand == null)
+                {
+                    _dialogResultTrueCommand = new RelayCommand(param => DialogResultTrueAction(), param => DialogResultTrueAction != null);
+                }
+                return _dialogResultTrueCommand;
+            }
+        }
+
+        public ICommand DialogResultFalseCommand
+        {
+            get
+            {
+                if (_dialogResultFalseCommand == null)
+                {
+                    _dialogResultFalseCommand = new RelayCommand(param => DialogResultFalseAction(), param => DialogResultFalseAction != null);
+                }
+                return _dialogResultFalseCommand;
+            }
+        }
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Windows.Input;
 using MVVM;
 using WDOrionAPI.Serializable;
 
@@ -12,6 +13,9 @@ namespace ObsaVio.BackupConfig.ViewModels
     /// </summary>
     public class NASBackupFolderViewModel : IDialogResult
     {
+        protected ICommand _dialogResultTrueCommand;
+        protected ICommand _dialogResultFalseCommand;
+
         public NASBackupFolderViewModel(IEnumerable<User> users)
         {
             Users = users;
@@ -28,5 +32,29 @@ namespace ObsaVio.BackupConfig.ViewModels
         public Action DialogResultTrueAction { get; set; }
         public Action DialogResultFalseAction { get; set; }
         public Action DialogResultNullAction { get; set; }
+
+        public ICommand DialogResultTrueCommand
+        {
+            get
+            {
+                if (_dialogResultTrueCommand == null)
+                {
+                    _dialogResultTrueCommand = new RelayCommand(param => DialogResultTrueAction(), param => DialogResultTrueAction != null);
+                }
+                return _dialogResultTrueCommand;
+            }
+        }
+
+        public ICommand DialogResultFalseCommand
+        {
+            get
+            {
+                if (_dialogResultFalseCommand == null)
+                {
+                    _dialogResultFalseCommand = new RelayCommand(param => DialogResultFalseAction(), param => DialogResultFalseAction != null);
+                }
+                return _dialogResultFalseCommand;
+            }
+        }
     }
 }

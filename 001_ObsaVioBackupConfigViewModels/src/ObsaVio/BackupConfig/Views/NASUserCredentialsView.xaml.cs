@@ -1,0 +1,22 @@
+using System.Windows;
+using System.Windows.Controls;
+using ObsaVio.BackupConfig.ViewModels;
+
+namespace ObsaVio.BackupConfig.Views
+{
+    public partial class NASUserCredentialsView : UserControl
+    {
+        public NASUserCredentialsView()
+        {
+            InitializeComponent();
+        }
+
+        /// <summary>
+        /// PasswordBox.Password does not bind, so the box hands its text to the view model here.
+        /// </summary>
+        private void OnPasswordChanged(object sender, RoutedEventArgs e)
+        {
+            ((NASUserCredentialsViewModel)DataContext).Password = PART_Password.Password;
+        }
+    }
+}
