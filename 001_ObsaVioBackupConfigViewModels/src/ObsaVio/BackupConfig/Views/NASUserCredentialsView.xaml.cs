@@ -18,5 +18,13 @@ namespace ObsaVio.BackupConfig.Views
         {
             ((NASUserCredentialsViewModel)DataContext).Password = PART_Password.Password;
         }
+
+        /// <summary>
+        /// Picking another user clears the view model's password, so the box is emptied too.
+        /// </summary>
+        private void OnUserChanged(object sender, SelectionChangedEventArgs e)
+        {
+            PART_Password.Clear();
+        }
     }
 }
