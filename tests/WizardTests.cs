@@ -125,6 +125,37 @@ namespace Tests
                 Assert.True(exit.WaitOne(0));
         }
 
+        /// <summary>
+        /// The password as typed: the Password setter asks WPF's CommandManager, which Mono lacks.
+        /// </summary>
+        class TypedPassword : PasswordProtectViewModel
+        {
+            public TypedPassword(IBackupPlan plan, string password) : base(plan)
+            {
+                _password = _passwordVerify = password;
+                DialogResultTrueAction = () => { };
+            }
+        }
+
+        [Fact]
+        public void PasswordProtect_TheSameWordGetsAHashOfItsOwnSalt_RemoveClearsIt()
+        {
+            var plan = new ConfigModel().BackupPlan;
+            var first = new TypedPassword(plan, "secret");
+            var second = new TypedPassword(plan, "secret");
+            first.SetPasswordCommand.Execute(null);
+            second.SetPasswordCommand.Execute(null);
+
+            Assert.True(first.HasPassword);
+            Assert.NotEqual(first.Plan.EncryptHash, second.Plan.EncryptHash);
+            var bytes = Enumerable.Range(0, 48).Select(i => Convert.ToByte(first.Plan.EncryptHash.Substring(2 * i, 2), 16)).ToArray();
+            using (var hasher = new System.Security.Cryptography.Rfc2898DeriveBytes("secret", bytes.Take(16).ToArray(), 100000, System.Security.Cryptography.HashAlgorithmName.SHA256))
+                Assert.Equal(bytes.Skip(16), hasher.GetBytes(32));
+
+            first.RemovePasswordCommand.Execute(null);
+            Assert.False(first.HasPassword);
+        }
+
         [Fact]
         public void UnlockDrive_StartsTheUnlockerAndClosesWithTrue()
         {

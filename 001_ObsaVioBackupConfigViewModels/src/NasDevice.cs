@@ -529,8 +529,8 @@ namespace ObsaVio.BackupConfig.ViewModels
         {
             try
             {
-                var orion = Orion.CreateInstanceById(ProductID, URL, deviceuser.Item1, deviceuser.Item2, 300000);
-                orion.Login();
+                using (var orion = Orion.CreateInstanceById(ProductID, URL, deviceuser.Item1, deviceuser.Item2, 300000))
+                    orion.Login();
                 return true;
             }
             catch { }

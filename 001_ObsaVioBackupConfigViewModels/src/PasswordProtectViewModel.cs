@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Text;
 using System.Security.Cryptography;
 using ObsaVio.Backup.BackupServices;
@@ -101,13 +102,15 @@ namespace ObsaVio.BackupConfig.ViewModels
             {
                 return _setPasswordCommand ?? (_setPasswordCommand = new RelayCommand(param =>
                 {
-                    #pragma warning disable SCS0006
-                    var hasher = new SHA256Managed();
-                    #pragma warning restore SCS0006
-                    byte[] hashedBytes = hasher.ComputeHash(Encoding.UTF8.GetBytes(Password), 0, Encoding.UTF8.GetByteCount(Password));
+                    // PBKDF2 over a random salt; the plan's hash is the salt's hex followed by
+                    // the derived key's.
+                    using (var hasher = new Rfc2898DeriveBytes(Password, 16, 100000, HashAlgorithmName.SHA256))
+                    {
+                        byte[] hashedBytes = hasher.Salt.Concat(hasher.GetBytes(32)).ToArray();
 
-                    // initialize the plan's hash with this;
-                    Plan.EncryptHash = BitConverter.ToString(hashedBytes).Replace("-", string.Empty);
+                        // initialize the plan's hash with this;
+                        Plan.EncryptHash = BitConverter.ToString(hashedBytes).Replace("-", string.Empty);
+                    }
                     Plan.PasswordHint = Hint;
 
                     DialogResultTrueAction();

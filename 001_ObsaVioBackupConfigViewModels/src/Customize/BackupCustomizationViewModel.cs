@@ -136,7 +136,7 @@ namespace ObsaVio.BackupConfig.ViewModels.Customize
                 }
                 catch(Exception e)
                 {
-                    Console.Error.WriteLine(e.Message);
+                    Console.Error.WriteLine(e.ToString());
                 }
             }
         }

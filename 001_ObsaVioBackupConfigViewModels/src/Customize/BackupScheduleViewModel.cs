@@ -252,9 +252,9 @@ namespace ObsaVio.BackupConfig.ViewModels.Customize
             }
             set
             {
-                // Parsing uses the current thread culture, not the LocaleMgr culture used for
-                // display. Bad text throws a FormatException.
-                var at = DateTime.Parse(value);
+                // Parsing uses the LocaleMgr culture used for display. Bad text throws a
+                // FormatException.
+                var at = DateTime.Parse(value, new CultureInfo(WDLocale.LocaleMgr.Instance.CultureName, false).DateTimeFormat);
                 Trigger.Hour = (byte)at.Hour;
                 Trigger.Minute = (byte)at.Minute;
             }
