@@ -95,7 +95,8 @@ namespace ObsaVio.BackupRestore.ViewModels
 
             var task = Task.Factory.StartNew(() =>
             {
-                lister = engine.GetFileLister(SelectedPlan, SnapshotIndex);
+                lock (Engine)
+                    lister = Engine.GetFileLister(SelectedPlan, SnapshotIndex);
             });
 
             task.ContinueWith((antecendent) =>
@@ -106,7 +107,8 @@ namespace ObsaVio.BackupRestore.ViewModels
                 {
                     FileLister = lister;
 
-                    var root = FileLister.GetFiles(string.Empty);
+                    // A lister that could not be had leaves the tree empty.
+                    var root = lister == null ? new FolderContents() : FileLister.GetFiles(string.Empty);
 
                     selection.rootFolders.Clear();
                     RestorePlan.Source.ClearSelection();
@@ -426,6 +428,12 @@ namespace ObsaVio.BackupRestore.ViewModels
 
                 task.ContinueWith((antecedent) =>
                 {
+                    if (antecedent.IsFaulted)
+                    {
+                        Console.WriteLine("LoadBackupDates error {0}", antecedent.Exception.ToString());
+                        return;
+                    }
+
                     // Snapshots is bound to the UI, so it is filled on the dispatcher. Selecting
                     // the first entry starts GetFiles.
                     Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Input, (Action)(() =>

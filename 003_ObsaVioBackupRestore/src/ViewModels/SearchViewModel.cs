@@ -122,12 +122,12 @@ namespace ObsaVio.BackupRestore.ViewModels
 
         public void SearchFor(string pattern, int index, Func<string, int, FolderContents> listFunc)
         {
-            // A running search is asked to stop and given up to 5 seconds. The new search is
-            // queued even if it has not finished.
+            // A running search is asked to stop and given up to 5 seconds to end. The new search
+            // is queued even if it has not finished.
             if (SearchingEvent.WaitOne(0))
             {
                 CancelSearchEvent.Set();
-                SearchingEvent.WaitOne(5000);
+                SpinWait.SpinUntil(() => !SearchingEvent.WaitOne(0), 5000);
             }
 
             SearchResults.Clear();
