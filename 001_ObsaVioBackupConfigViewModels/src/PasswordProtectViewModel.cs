@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Text;
 using System.Security.Cryptography;
 using ObsaVio.Backup.BackupServices;
 using ObsaVio.Backup;
