@@ -121,7 +121,7 @@ namespace ObsaVio.BackupConfig.ViewModels
                 // each plan its own folder.
                 plan.Target.Path = String.Join( Path.DirectorySeparatorChar.ToString(), plan.Target.ID.TrimEnd( Path.DirectorySeparatorChar ),
                                                             BackupPlanService.UserContainerStore.Trim( Path.DirectorySeparatorChar ), plan.ID );
-                plan.Target.DisplayPath = PluginManager.CredentialsService.FriendlyName( ( (DevicePlugin.ICloudDeviceViewModel)ViewModel ).DeviceUniqueID );
+                plan.Target.DisplayPath = PluginManager.CredentialsService.FriendlyName( ViewModel.DeviceUniqueID );
                 var expression = new Regex( this.CloudViewModel.TransportRootExpression, RegexOptions.Compiled );
                 plan.Target.TransportRootExpression = expression;
                 return true;
@@ -196,7 +196,7 @@ namespace ObsaVio.BackupConfig.ViewModels
             plan.Target.ID = ViewModel.DeviceUniqueID;
             plan.Target.RootStore = String.Join( Path.DirectorySeparatorChar.ToString(), plan.Target.ID.TrimEnd( Path.DirectorySeparatorChar ),
                                                     BackupPlanService.BackupStore.Trim( Path.DirectorySeparatorChar ) );
-            plan.Target.DisplayPath = PluginManager.CredentialsService.FriendlyName( ( (DevicePlugin.ICloudDeviceViewModel)ViewModel ).DeviceUniqueID );
+            plan.Target.DisplayPath = PluginManager.CredentialsService.FriendlyName( ViewModel.DeviceUniqueID );
             var expression = new Regex( this.CloudViewModel.TransportRootExpression, RegexOptions.Compiled );
             plan.Target.TransportRootExpression = expression;
 

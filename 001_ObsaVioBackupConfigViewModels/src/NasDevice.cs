@@ -46,7 +46,7 @@ namespace ObsaVio.BackupConfig.ViewModels
         protected string AdminPassword { get; set; }
         System.Uri _uri;
 
-        INASDeviceModel DASDeviceViewModel
+        INASDeviceModel NASDeviceModel
         {
             get
             {

@@ -99,7 +99,7 @@ namespace ObsaVio.BackupRestore.ViewModels
                     lister = Engine.GetFileLister(SelectedPlan, SnapshotIndex);
             });
 
-            task.ContinueWith((antecendent) =>
+            task.ContinueWith((antecedent) =>
             {
                 // The selection is cleared again here, under the lock, so that nothing ticked
                 // while the listing ran survives into the new snapshot.
