@@ -57,27 +57,20 @@ namespace ObsaVio.MyBooks
             return new ViewModel(model, "GENERIC_DEVICE_MYBOOK_ESSENTIAL", UriExtension.ImageResource("MyBook_144x144.png"),null);
         }
     }
-    /// <summary>
-    /// The class name PID_12DE routes nothing. The PID metadata below, 25DE, is what a device is
-    /// matched on.
-    /// </summary>
     [Export("DeviceViewModelFactory", typeof(ObsaVio.DevicePlugin.IDeviceViewModelFactory))]
     [ExportMetadata("PID", "25DE")]
     [ExportMetadata("VID", "1058")]
-    public class PID_12DE : IDeviceViewModelFactory
+    public class PID_25DE : IDeviceViewModelFactory
     {
         public ObsaVio.DevicePlugin.IDeviceViewModel CreateDeviceViewModel(ObsaVio.DevicePlugin.IDeviceModel model)
         {
             return new ViewModel(model, "GENERIC_DEVICE_MYBOOK_ESSENTIAL", UriExtension.ImageResource("MyBook_144x144.png"),null);
         }
     }
-    /// <summary>
-    /// As above, the class is named 12DF but is exported for PID 25DF.
-    /// </summary>
     [Export("DeviceViewModelFactory", typeof(ObsaVio.DevicePlugin.IDeviceViewModelFactory))]
     [ExportMetadata("PID", "25DF")]
     [ExportMetadata("VID", "1058")]
-    public class PID_12DF : IDeviceViewModelFactory
+    public class PID_25DF : IDeviceViewModelFactory
     {
         public ObsaVio.DevicePlugin.IDeviceViewModel CreateDeviceViewModel(ObsaVio.DevicePlugin.IDeviceModel model)
         {
