@@ -1,6 +1,6 @@
 /*
  * Stand-in for Windows Installer's msi.dll, which this machine lacks: the two calls that
- * 005_ObsaVioBackupBA/src/Msi.cs makes, over a products file instead of the installer's
+ * ObsaVio.BackupBA/src/Msi.cs makes, over a products file instead of the installer's
  * database. The environment variable MSI_PRODUCTS names the file; each line holds one product:
  * upgrade code, product code and version string, separated by spaces, tabs or commas.
  * Strings are UTF-16, as Msi.cs marshals them. Built with gcc as libmsi.so, where Mono finds
