@@ -134,13 +134,13 @@ namespace ObsaVio.BackupConfig.ViewModels
                 {
                     if( backupPlans.Any( x => x.Target.ID.Equals( ViewModel.DeviceUniqueID ) ) == true )
                     {
-                        var plan2 = backupPlans.FirstOrDefault( x => x.Target.ID.Equals( ViewModel.DeviceUniqueID ) );
-                        if( plan2 != null )
+                        var existingPlan = backupPlans.FirstOrDefault( x => x.Target.ID.Equals( ViewModel.DeviceUniqueID ) );
+                        if( existingPlan != null )
                         {
                             // The clone replaces only the local reference, so the caller's plan is
                             // unchanged; the clone reaches the caller only through the callback,
                             // and without one the result is false.
-                            plan = BackupPlanService.Clone( plan2 );
+                            plan = BackupPlanService.Clone( existingPlan );
 
                             if( UpdateBackupPlanAndModel != null )
                             {

@@ -436,10 +436,10 @@ namespace ObsaVio.BackupConfig.ViewModels
                     // callback the result is false.
                     if (backupPlans.Any(y => y.Target.Path.StartsWith(Path.Combine(SelectedVolume,BackupPlanService.UserContainerStore))))
                     {
-                        var q = backupPlans.FirstOrDefault(y => y.Target.Path.StartsWith(Path.Combine(SelectedVolume, BackupPlanService.UserContainerStore)));
-                        if (q != null)
+                        var existingPlan = backupPlans.FirstOrDefault(y => y.Target.Path.StartsWith(Path.Combine(SelectedVolume, BackupPlanService.UserContainerStore)));
+                        if (existingPlan != null)
                         {
-                            plan = BackupPlanService.Clone(q);
+                            plan = BackupPlanService.Clone(existingPlan);
                             if (UpdateBackupPlanAndModel != null)
                             {
                                 UpdateBackupPlanAndModel(plan);
@@ -571,9 +571,9 @@ namespace ObsaVio.BackupConfig.ViewModels
                         
                         using (var server = new OrionCentralServer(settings.WD2goServer))
                         {
-                            var x = server.ActivateDevice(deviceUserDAC.Dac);
-                            orion.DeviceUserID = x.DeviceUserId;
-                            orion.DeviceUserAuthCode = x.DeviceUserAuth;
+                            var activation = server.ActivateDevice(deviceUserDAC.Dac);
+                            orion.DeviceUserID = activation.DeviceUserId;
+                            orion.DeviceUserAuthCode = activation.DeviceUserAuth;
                             orion.SetDeviceUser(7u, Environment.MachineName, "WD Backup");
                         }
                         deviceUser = new Tuple<string, string>(orion.DeviceUserID, orion.DeviceUserAuthCode);
