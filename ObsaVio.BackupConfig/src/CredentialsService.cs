@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using ManifestDedupEngineDotNet;
 using ObsaVio.Backup;
+using ObsaVio.Backup.BackupServices;
 using WDTransport.Factories;
 
 namespace ObsaVio.BackupConfig
@@ -16,7 +17,7 @@ namespace ObsaVio.BackupConfig
     {
         public string CredentialsPath
         {
-            get { return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "DALMEVIA Backup", "Credentials"); }
+            get { return Path.Combine(BackupPlanService.DataFolder, "Credentials"); }
         }
 
         public string TransportPluginsPath

@@ -34,7 +34,10 @@ namespace ObsaVio.Backup.BackupServices
             get { return BackupStore + Path.DirectorySeparatorChar + Environment.MachineName; }
         }
 
-        private static string DataFolder
+        /// <summary>
+        /// The application's data folder, which holds the plans, the settings and the credentials.
+        /// </summary>
+        public static string DataFolder
         {
             get { return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "DALMEVIA Backup"); }
         }
