@@ -142,7 +142,10 @@ namespace ManifestDedupEngineDotNet
             };
         }
 
-        internal static string Root(string path)
+        /// <summary>
+        /// The root of path, as the transport's root expression for it matches.
+        /// </summary>
+        public static string Root(string path)
         {
             return Regex.Match(path, SessionFactory.GetAbstractRootExpression(path)).Value;
         }

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Text.RegularExpressions;
+using ManifestDedupEngineDotNet;
 using ObsaVio.Backup;
 using ObsaVio.BackupConfig.Models.Customize.Interfaces;
 using WDTransport.Factories;
@@ -85,7 +85,7 @@ namespace ObsaVio.BackupConfig.Models.Customize
         public MyComputerNamespace(IBackupSource source, string targetId)
         {
             Source = source;
-            targetRoot = targetId == null ? null : Regex.Match(targetId, SessionFactory.GetAbstractRootExpression(targetId)).Value;
+            targetRoot = targetId == null ? null : Engine.Root(targetId);
         }
 
         public IBackupSource Source { get; private set; }
